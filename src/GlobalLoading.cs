@@ -103,7 +103,7 @@ public class GlobalLoading : MonoBehaviour
     /// Only one loader at a time: a second call returns the running one and ignores the new scene
     /// and ad flag.
     /// </summary>
-    public static GlobalLoading Show(string nextScene, bool showAds)
+    public static GlobalLoading Show(string nextScene, bool showAds = false)
     {
         if (Instance == null)
         {

@@ -45,6 +45,9 @@ public class MapUIController : MonoBehaviour
 
     void Awake()
     {
+        // The toggle on means muted: it starts from the saved "audio" pref and reaches OnAudioChange.
+        btnSound.isOn = PlayerPrefs.GetInt("audio", 1) == 0;
+        btnSound.onValueChanged.AddListener(OnAudioChange);
     }
 
     public void UnlockLevels()
