@@ -49,6 +49,13 @@ public static class Build
         return (RectTransform)canvas.transform;
     }
 
+    /// <summary>Pop-ups open under Middle_Anchor: it goes last in the canvas, over the scene's UI.</summary>
+    public static void PopUpsOnTop()
+    {
+        var canvas = GameObject.FindGameObjectWithTag("Canvas");
+        if (canvas != null) canvas.transform.Find("Middle_Anchor").SetAsLastSibling();
+    }
+
     /// <summary>A graphic over the whole screen: it catches every tap meant for what is under it.</summary>
     public static Image FullScreen(string name, Transform parent, Color color)
     {

@@ -38,7 +38,15 @@ public static class Host
         Engine.Reset();
         PlayerPrefs.Folder = saveFolder;
         Engine.BuildList.Clear();
-        Engine.BuildList.AddRange(Scenes);
+        foreach (var scene in Scenes)
+        {
+            var create = scene.Value;
+            Engine.BuildList.Add(new KeyValuePair<string, Action>(scene.Key, () =>
+            {
+                create();
+                Build.PopUpsOnTop();
+            }));
+        }
         Engine.Prefabs.Clear();
         CommonPrefabs.Register();
         Level1Scene.Prefabs();

@@ -32,9 +32,10 @@ public class AudioManager : MonoBehaviour
     private List<AudioSource> m_sources = new List<AudioSource>();
 
     /// <summary>
-    /// With single, a clip already playing under this path is not started again.
+    /// With single, a clip already playing under this path is not started again; music is single
+    /// unless told otherwise.
     /// </summary>
-    public void PlayMusic(string path, float volume = 1, bool loop = false, bool fadeIn = false, bool single = false)
+    public void PlayMusic(string path, float volume = 1, bool loop = false, bool fadeIn = false, bool single = true)
     {
         AudioSource source = Play(path, volume, loop, single);
         if (source != null && fadeIn)

@@ -27,6 +27,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// </summary>
     private bool m_cut;
     private bool m_dragEnable = true;
+    private bool m_returning;
 
     /// <summary>
     /// True while the finger moves the tool.
@@ -54,8 +55,13 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         {
             return;
         }
+        // A tool taken again on its way home keeps the home it had.
+        if (!m_returning)
+        {
+            m_home = dragTarget.localPosition;
+        }
+        m_returning = false;
         dragTarget.DOKill();
-        m_home = dragTarget.localPosition;
         m_offset = dragTarget.position - eventData.pointerCurrentRaycast.worldPosition;
         m_dragging = true;
         m_cut = false;
@@ -97,9 +103,11 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     public void BackPosition()
     {
         m_cut = true;
+        m_returning = true;
         dragTarget.DOKill();
         dragTarget.DOLocalMove(m_home, backTime).OnComplete(() =>
         {
+            m_returning = false;
             if (OnTweenOverAction != null)
             {
                 OnTweenOverAction(this);

@@ -37,6 +37,13 @@ public abstract class GameTest : IDisposable
         if (Directory.Exists(m_folder)) Directory.Delete(m_folder, true);
     }
 
+    /// <summary>A new start of the player on the same saved prefs.</summary>
+    protected void Restart()
+    {
+        Engine.Reset();
+        Host.Setup(m_folder);
+    }
+
     /// <summary>From the launch page, as the player starts.</summary>
     protected void Launch()
     {
@@ -55,6 +62,13 @@ public abstract class GameTest : IDisposable
         Engine.Step();
     }
 
+    /// <summary>The map, with that map level saved.</summary>
+    protected void StartAtMap(int mapLevel)
+    {
+        UnlockManager.instance.SetMapLevel(mapLevel);
+        StartAt("MapPage");
+    }
+
     protected void Run(params string[] commands)
     {
         foreach (var c in commands) Host.Execute(c);
@@ -63,6 +77,8 @@ public abstract class GameTest : IDisposable
     protected GameObject Find(string name) { return Host.Find(name); }
 
     protected T Get<T>(string name) where T : Component { return Find(name).GetComponent<T>(); }
+
+    protected string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     protected bool Printed(string line) { return Output.Any(o => o.Contains(line)); }
 

@@ -36,7 +36,7 @@ public class InternalSDK
 public class PluginManager : MonoBehaviour
 {
     /// <summary>How long an ad stays open, in game seconds.</summary>
-    public const float AdSeconds = 3;
+    public const float AdSeconds = 6;
 
     static PluginManager s_instance;
 

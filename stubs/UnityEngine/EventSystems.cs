@@ -26,27 +26,29 @@ namespace UnityEngine.EventSystems
     /// <summary>Not a Unity API: the finger the host moves.</summary>
     public static class Pointer
     {
-        /// <summary>A tap on the object: its Button, Toggle or click handler. Returns what took it, or why nothing did.</summary>
+        /// <summary>
+        /// A tap on the object: the first object up from it with an enabled Button, Toggle or click
+        /// handler gets it, each of those handlers. Returns what took it, or why nothing did.
+        /// </summary>
         public static string Tap(GameObject target)
         {
             Input.PressMouse();
             var blocker = Blocker(target);
             if (blocker != null) return "blocked by " + blocker.name;
+            if (target.transform.lossyScale.x == 0 || target.transform.lossyScale.y == 0) return target.name + " is scaled to nothing";
             for (var t = target.transform; t != null; t = t.parent)
             {
-                var button = t.GetComponent<Button>();
-                var toggle = t.GetComponent<Toggle>();
-                var click = t.GetComponent<IPointerClickHandler>() as Behaviour;
-                if (button && button.enabled) { button.onClick.Invoke(); return "clicked " + t.name; }
-                if (toggle && toggle.enabled) { toggle.isOn = !toggle.isOn; return "toggled " + t.name + (toggle.isOn ? " on" : " off"); }
-                if (click && click.enabled)
+                var handlers = t.GetComponentsInChildren<Behaviour>().Where(c => c.gameObject == t.gameObject && c.enabled
+                    && (c is Button || c is Toggle || c is IPointerClickHandler)).ToList();
+                foreach (var h in handlers)
                 {
-                    ((IPointerClickHandler)click).OnPointerClick(At(t.position));
-                    return "clicked " + t.name;
+                    if (h is Button) ((Button)h).onClick.Invoke();
+                    else if (h is Toggle) ((Toggle)h).isOn = !((Toggle)h).isOn;
+                    else ((IPointerClickHandler)h).OnPointerClick(At(t.position));
                 }
-                if (button || toggle || click) return t.name + " is disabled";
+                if (handlers.Count > 0) return "tapped " + t.name;
             }
-            return "nothing on " + target.name + " takes a tap";
+            return "nothing takes a tap on " + target.name;
         }
 
         /// <summary>The drag handler that a press on the object reaches, or null.</summary>
