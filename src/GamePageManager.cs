@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every page manager. Init runs once the page's sprites are preloaded; OnLoadingRemoved once
-/// the loading overlay (Loading3) is gone, or at once when there is none. The unlock events sent
+/// the loading overlay (Loading3 or Loading2) is gone, or at once when there is none. The unlock events sent
 /// through Messenger reach OnUnlockContents and OnUnlockLevels.
 /// </summary>
 public class GamePageManager : BasePageManager
@@ -36,6 +36,10 @@ public class GamePageManager : BasePageManager
         if (Loading3.Instance)
         {
             Loading3.Instance.OnRemoved += OnLoadingRemoved;
+        }
+        else if (Loading2.Instance)
+        {
+            Loading2.Instance.OnRemoved += OnLoadingRemoved;
         }
         else
         {
