@@ -55,7 +55,7 @@ public class EndTests : GameTest
         Assert.True(Printed("text: What will Chloe do? Will she continue to date the hip-hop boy or will she let him go? Stay tuned for our next game!"));
         Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
         Assert.Equal(returnMap, Find("Black(Clone)") != null);
-        Run("wait 4");
+        Run("wait 7");
         Assert.Equal(returnMap ? 1 : 0, Count("ad: show Interstitial_floater_Return_MainMemu"));
         Assert.Equal(1, removed);
         Assert.True(loading == null);

@@ -35,8 +35,9 @@ public class InternalSDK
 
 public class PluginManager : MonoBehaviour
 {
-    /// <summary>How long an ad stays open, in game seconds.</summary>
+    /// <summary>How long an ad stays open, in game seconds: a reward video plays shorter.</summary>
     public const float AdSeconds = 6;
+    public const float RewardVideoSeconds = 3;
 
     static PluginManager s_instance;
 
@@ -107,7 +108,7 @@ public class PluginManager : MonoBehaviour
 
     IEnumerator CloseLater(AdType type)
     {
-        yield return new WaitForSeconds(AdSeconds);
+        yield return new WaitForSeconds(type == AdType.RewardVideo ? RewardVideoSeconds : AdSeconds);
         if (type == AdType.RewardVideo && OnAdsRewardHandler != null) OnAdsRewardHandler("reward", 1, false);
         Close();
     }
