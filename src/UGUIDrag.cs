@@ -37,12 +37,6 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         get { return m_dragging && !m_cut; }
     }
 
-    void Awake()
-    {
-        // Home is the tool's place in the bar: a tool taken again on its way back still goes there.
-        m_home = dragTarget.localPosition;
-    }
-
     /// <summary>
     /// False takes the tool from the finger and allows no new drag until it is set true again.
     /// </summary>
