@@ -166,7 +166,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [NonSerialized] internal bool m_enabled = true;
+        internal bool m_enabled = true;
 
         public bool enabled
         {
