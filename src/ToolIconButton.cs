@@ -15,6 +15,14 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
 
     private bool m_locked;
 
+    /// <summary>
+    /// An icon shows its lock from the start, before any list sets it again.
+    /// </summary>
+    void Start()
+    {
+        OnSetLock();
+    }
+
     public void OnSetLock()
     {
         Unlock(iapShopType != IapPopUp.IapShopType.Full_Decora || UnlockManager.instance.GetUnlockAllContent() || UnlockManager.instance.GetUnlockFullVersion());
