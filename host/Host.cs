@@ -38,15 +38,7 @@ public static class Host
         Engine.Reset();
         PlayerPrefs.Folder = saveFolder;
         Engine.BuildList.Clear();
-        foreach (var scene in Scenes)
-        {
-            var create = scene.Value;
-            Engine.BuildList.Add(new KeyValuePair<string, Action>(scene.Key, () =>
-            {
-                create();
-                Build.PopUpsOnTop();
-            }));
-        }
+        Engine.BuildList.AddRange(Scenes);
         Engine.Prefabs.Clear();
         CommonPrefabs.Register();
         Level1Scene.Prefabs();

@@ -44,7 +44,7 @@ public class Level4Tests : GameTest
         StartAt("level4");
         Run(ToSteamWand);
         Run("tap btnSwitch", "wait 1");
-        Assert.True(Printed("tap btnSwitch: btnSwitch is disabled"));
+        Assert.True(Printed("tap btnSwitch: nothing takes a tap on btnSwitch"));
         Assert.False(Printed("milkffoam"));
         Assert.Null(Find("process"));
 

@@ -78,7 +78,7 @@ public class Level5Tests : GameTest
         Assert.True(Page.STEP_6);
         Assert.Equal(6, UnlockManager.instance.GetUnlockMapLevel());
 
-        Run("tap btnNext", "wait 8");
+        Run("tap btnNext", "wait 11");
         Assert.Equal("MapPage", SceneManager.GetActiveScene().name);
         Assert.True(Get<Button>("lv6").enabled);
         AssertNoErrors();

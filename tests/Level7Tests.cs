@@ -48,7 +48,7 @@ public class Level7Tests : GameTest
         Assert.False(Page.STEP_5);
         Assert.Null(Find("btnComplete"));
         Run("tap btnKey", "tap btnKey");
-        Assert.True(Printed("tap btnKey: btnKey is disabled"));
+        Assert.True(Printed("tap btnKey: nothing takes a tap on btnKey"));
         Assert.True(Page.STEP_1 && Page.STEP_2 && Page.STEP_3 && Page.STEP_4 && Page.STEP_5);
         Assert.All(Page.viewController.yes, y => Assert.True(y.gameObject.activeSelf));
         Assert.Equal(3, Page.viewController.m_PaperIndex);

@@ -88,6 +88,7 @@ public static class Level2Scene
         ui.btnMap = Build.Image("btnMap", top, -600, 60).rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", top, -500, 60).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", top, 600, 60).rectTransform();
+        Build.PopUpsOnTop();
     }
 
     public static void Prefabs()

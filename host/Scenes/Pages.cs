@@ -54,6 +54,7 @@ public static class HomeScene
         page.btnStore = Build.Image("btnStore", canvas, -550, 300).rectTransform();
         page.btnRateus = Build.Button("btnRateus", canvas, page, "OnClickRateus", null, 550, 300).transform as RectTransform;
         Build.Button("btnPrivacy", canvas, page, "OnClickPrivacy", null, 550, -320);
+        Build.PopUpsOnTop();
     }
 }
 
@@ -124,5 +125,6 @@ public static class MapScene
         ui.btnHome = Build.Image("btnHome", canvas, -600, 400).rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", canvas, -500, 400).rectTransform();
         ui.btnStore = Build.Image("btnStore", canvas, -750, -300).rectTransform();
+        Build.PopUpsOnTop();
     }
 }

@@ -56,13 +56,15 @@ namespace UnityEngine
         /// <summary>Back to an empty player: no objects, no scene, time 0 (tests start from here).</summary>
         public static void Reset()
         {
-            foreach (var root in s_roots.ToArray()) DoDestroy(root.gameObject);
-            s_roots.Clear();
+            // A script's OnDestroy may make a new object (a lazy singleton): it goes in the next round.
+            while (s_roots.Count > 0)
+                foreach (var root in s_roots.ToArray()) DoDestroy(root.gameObject);
             s_coroutines.Clear();
             s_destroyQueue.Clear();
             s_assets.Clear();
             s_contacts.Clear();
-            s_scene = default(Scene);
+            // Objects made before the first scene loads belong to an empty scene of their own.
+            s_scene = new Scene(null, -1, ++s_lastHandle);
             s_pendingScene = null;
             s_pendingOp = null;
             s_suspended = 0;
