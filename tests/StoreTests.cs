@@ -84,4 +84,42 @@ public class StoreTests : GameTest
         Assert.Equal(2, Count("ad: show Interstitial"));
         AssertNoErrors();
     }
+
+    [Fact]
+    public void ALevelOpensBehindItsGateByTheRewardVideoOrAtOnceWhenAllLevelsAreOwned()
+    {
+        StartAtMap(2);
+        Run("wait 2", "tap lv2", "wait 8");
+        Assert.Equal("level2", Scene);
+        Assert.Equal(IapPopUp.IapShopType.Full_Level, Get<IapPopUp>("IapPopUp(Clone)").shopType);
+        Run("wait 5");
+        Assert.False(Printed("audio: play HUGS1006/Level2/"));
+        Run("tap btnVideo", "wait 6");
+        Assert.Null(Find("IapPopUp(Clone)"));
+        Assert.True(Printed("audio: play HUGS1006/Level2/"));
+        Restart();
+        PlayerPrefs.SetInt("ios.all_level", 1);
+        StartAt("level2");
+        Run("wait 3");
+        Assert.Null(Find("IapPopUp(Clone)"));
+        Assert.True(Printed("audio: play HUGS1006/Level2/"));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void BuyingAllContentFromALockedIconUnlocksEveryDecorationIcon()
+    {
+        StartAt("level7");
+        Run("wait 1", "tap btnVideo", "wait 4");
+        Assert.True(Find("paper6/lock") != null);
+        Run("tap paper6", "wait 1");
+        Assert.Equal(IapPopUp.IapShopType.Full_Decora, Get<IapPopUp>("IapPopUp(Clone)").shopType);
+        Assert.Equal(0, Level7PageManager.Instance.viewController.m_PaperIndex);
+        PluginManager.Instance.MarkPaid("ios.all_content");
+        Run("tap btnDecoration", "wait 1");
+        Assert.True(UnlockManager.instance.GetUnlockAllContent());
+        Assert.Null(Find("IapPopUp(Clone)"));
+        for (int i = 5; i <= 8; i++) Assert.Null(Find("paper" + i + "/lock"));
+        AssertNoErrors();
+    }
 }

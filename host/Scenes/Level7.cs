@@ -65,7 +65,7 @@ public static class Level7Scene
             var button = Build.Button("paper" + (i + 1), item, gift, "ChangeShin", i + 1);
             var icon = button.gameObject.AddComponent<ToolIconButton>();
             icon.id = "Level7_list0_btn" + (i + 1) * 2;
-            icon.iapShopType = IapPopUp.IapShopType.All;
+            icon.iapShopType = i < 4 ? IapPopUp.IapShopType.All : IapPopUp.IapShopType.Full_Decora;
             icon.lockIcon = Build.Image("lock", button.transform, 0, 0, false).gameObject;
             return button;
         }, 8);
