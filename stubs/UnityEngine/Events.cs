@@ -65,7 +65,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_listeners.Add(call); }
-        public void RemoveAllListeners() { m_listeners.Clear(); }
 
         public void Invoke()
         {

@@ -284,8 +284,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        readonly Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
+        public void SetTexture(string name, Texture value) { m_textures[name] = value; }
     }
 
     /// <summary>
@@ -375,7 +375,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
         internal virtual Vector2 Extents { get { return Vector2.zero; } }
 
         internal bool Overlaps(Collider2D other)
@@ -385,7 +384,7 @@ namespace UnityEngine
             return Math.Abs(a.x - b.x) <= ea.x + eb.x && Math.Abs(a.y - b.y) <= ea.y + eb.y;
         }
 
-        Vector3 Center { get { return transform.position + Vector3.Scale(transform.lossyScale, offset); } }
+        Vector3 Center { get { return transform.position; } }
     }
 
     public class BoxCollider2D : Collider2D
