@@ -33,7 +33,6 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        if (Environment.GetEnvironmentVariable("DUMP") == "1") Console.WriteLine(string.Join("\n", Output));
         Engine.Reset();
         if (Directory.Exists(m_folder)) Directory.Delete(m_folder, true);
     }
