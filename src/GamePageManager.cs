@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every page manager. Init runs once the page's sprites are preloaded; OnLoadingRemoved once
-/// the loading overlay (Loading3 or Loading2) is gone, or at once when there is none. The unlock events sent
-/// through Messenger reach OnUnlockContents and OnUnlockLevels.
+/// the loading overlay (Loading3 or Loading2) is gone, or at once when there is none. The unlock
+/// events sent through Messenger reach OnUnlockContents and OnUnlockLevels.
 /// </summary>
 public class GamePageManager : BasePageManager
 {
