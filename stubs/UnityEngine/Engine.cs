@@ -450,9 +450,10 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner, Coroutine only)
         {
-            foreach (var c in s_coroutines.ToArray())
-                if (c.owner == (object)owner && (only == null || c == only)) Stop(c);
             if (only != null) Stop(only);
+            else
+                foreach (var c in s_coroutines.ToArray())
+                    if (c.owner == (object)owner) Stop(c);
         }
 
         static void Stop(Coroutine c)
