@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Base of every page manager. Init runs once the page's sprites are preloaded; OnLoadingRemoved once
@@ -82,6 +83,23 @@ public class GamePageManager : BasePageManager
         }
         m_lockedScene = onOpen;
         BasePopUp.Show<IapPopUp>("IapPopUp_Level").SetVideoUnlockCallback(scene, OpenLockedScene);
+    }
+
+    public void OnClickStore()
+    {
+        BasePopUp.Show<IapPopUp>("IapPopUp");
+    }
+
+    public void OnClickHome()
+    {
+        UnlockManager.loadingScenes = "HomePage";
+        SceneManager.LoadScene("LoadingPage");
+    }
+
+    public void OnClickMap()
+    {
+        UnlockManager.loadingScenes = "MapPage";
+        SceneManager.LoadScene("LoadingPage");
     }
 
     private void OpenLockedScene()

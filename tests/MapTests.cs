@@ -117,4 +117,23 @@ public class MapTests : GameTest
         Run("wait 0.5");
         Assert.Null(Find("RateUsPopUp(Clone)"));
     }
+
+    [Fact]
+    public void TheStoreHomeAndMapButtonsLeadOnAndBack()
+    {
+        Launch();
+        Run("wait 12", "tap btnStore", "wait 1");
+        Assert.Equal(IapPopUp.IapShopType.All, Get<IapPopUp>("IapPopUp(Clone)").shopType);
+        Run("tap btnClose", "wait 1");
+        Assert.Null(Find("IapPopUp(Clone)"));
+        Assert.Equal("HomePage", Scene);
+        Restart();
+        StartAt("level1");
+        Run("wait 2", "tap btnMap", "wait 8");
+        Assert.Equal("MapPage", Scene);
+        Run("tap btnStore", "wait 1", "tap btnClose", "wait 1", "tap btnHome", "wait 8");
+        Assert.Equal("HomePage", Scene);
+        Assert.True(Printed("ad: show Interstitial"));
+        AssertNoErrors();
+    }
 }

@@ -75,7 +75,7 @@ public static class Level1Scene
         ui.handTip = Build.Ui("handTip", canvas, 0, 0, false);
         Build.Image("hand", ui.handTip);
         ui.process = Build.Component<Scrollbar>("process", canvas, 0, 330, false);
-        ui.btnMap = Build.Image("btnMap", top, -560, 60).rectTransform();
+        ui.btnMap = Build.Button("btnMap", top, page, "OnClickMap", null, -560, 60).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", top, -440, 160).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", top, 560, 160).rectTransform();
         ui.btnNext = Build.Button("btnNext", canvas, ui, "OnClickNext", null, 560, -300, false).transform as RectTransform;

@@ -85,7 +85,7 @@ public static class Level2Scene
         ui.handTip = Build.Ui("handTip", canvas, 0, 0, false);
         Build.Image("hand", ui.handTip);
         var top = Build.Ui("top", canvas, 0, 375);
-        ui.btnMap = Build.Image("btnMap", top, -600, 60).rectTransform();
+        ui.btnMap = Build.Button("btnMap", top, page, "OnClickMap", null, -600, 60).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", top, -500, 60).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", top, 600, 60).rectTransform();
         Build.PopUpsOnTop();

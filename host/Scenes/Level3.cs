@@ -60,7 +60,7 @@ public static class Level3Scene
         ui.handTip = Build.Image("handTip", canvas, 0, 0, false).rectTransform();
 
         var top = Build.Ui("top", canvas, 0, 375);
-        ui.btnMap = Build.Image("btnMap", top, -600, 100).rectTransform();
+        ui.btnMap = Build.Button("btnMap", top, page, "OnClickMap", null, -600, 100).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", top, -500, 100).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", top, 500, 100).rectTransform();
         ui.btnNext = Build.Button("btnNext", canvas, ui, "OnClickNext", null, 560, -280, false).transform as RectTransform;

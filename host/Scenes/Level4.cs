@@ -44,7 +44,7 @@ public static class Level4Scene
         page.uiController = ui;
         var canvas = Build.Canvas();
         var top = Build.Ui("top", canvas, 0, 375);
-        ui.btnMap = Build.Image("btnMap", top, -600, 100).rectTransform();
+        ui.btnMap = Build.Button("btnMap", top, page, "OnClickMap", null, -600, 100).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", top, -480, 100).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", top, 600, 100).rectTransform();
         ui.btnNext = Build.Button("btnNext", canvas, ui, "OnClickNext", null, 550, -280, false).transform as RectTransform;

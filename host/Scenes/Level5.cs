@@ -52,7 +52,7 @@ public static class Level5Scene
 
         var ui = Build.Object("Level5PageUIController").AddComponent<Level5PageUIController>();
         page.uiController = ui;
-        ui.btnMap = Build.Image("btnMap", canvas, -600, 440).rectTransform();
+        ui.btnMap = Build.Button("btnMap", canvas, page, "OnClickMap", null, -600, 440).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", canvas, -500, 440).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", canvas, 500, 440).rectTransform();
         ui.btnNext = Build.Button("btnNext", canvas, ui, "OnClickNext", null, 550, -300, false).transform as RectTransform;

@@ -48,7 +48,7 @@ public static class Level6Scene
         ui.watch = Build.Ui("watch", canvas, -350, 100);
         Build.Add<Particle2DUGUI>(ui.watch);
         ui.nowatch = Build.Image("nowatch", canvas, -350, 100, false).rectTransform();
-        ui.btnMap = Build.Image("btnMap", canvas, -600, 450).rectTransform();
+        ui.btnMap = Build.Button("btnMap", canvas, page, "OnClickMap", null, -600, 450).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", canvas, -500, 450).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", canvas, 600, 450).rectTransform();
         ui.btnNext = Build.Button("btnNext", canvas, ui, "OnClickNext", null, 550, -330, false).image.rectTransform();

@@ -80,7 +80,7 @@ public static class Level7Scene
         events.onDragEnd.Bind(ui, "ToolProcessEnd");
 
         var top = Build.Ui("top", canvas, 0, Build.Screen.y / 2);
-        ui.btnMap = Build.Image("btnMap", top, -600, 100).rectTransform();
+        ui.btnMap = Build.Button("btnMap", top, page, "OnClickMap", null, -600, 100).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", top, -480, 100).rectTransform();
         ui.btnPhoto = Build.Image("btnPhoto", top, 600, 100).rectTransform();
         ui.process = Build.Ui<Scrollbar>("process", canvas, 0, 320, false);

@@ -51,7 +51,7 @@ public static class HomeScene
         var play = Build.Button("btnPlay", canvas, page, "OnClickPlay", null, 0, -200);
         page.btnPlay = play.image;
         Build.Component<Particle2DUGUI>("particle", play.transform);
-        page.btnStore = Build.Image("btnStore", canvas, -550, 300).rectTransform();
+        page.btnStore = Build.Button("btnStore", canvas, page, "OnClickStore", null, -550, 300).image.rectTransform();
         page.btnRateus = Build.Button("btnRateus", canvas, page, "OnClickRateus", null, 550, 300).transform as RectTransform;
         Build.Button("btnPrivacy", canvas, page, "OnClickPrivacy", null, 550, -320);
         Build.PopUpsOnTop();
@@ -122,9 +122,9 @@ public static class MapScene
         ui.propeller.endValue = new Vector3(0, 0, 360);
         ui.propeller.duration = 0.2f;
         ui.btnSound = Build.Image("btnSound", canvas, 600, 400).gameObject.AddComponent<Toggle>();
-        ui.btnHome = Build.Image("btnHome", canvas, -600, 400).rectTransform();
+        ui.btnHome = Build.Button("btnHome", canvas, page, "OnClickHome", null, -600, 400).image.rectTransform();
         ui.btnMoregame = Build.Image("btnMoregame", canvas, -500, 400).rectTransform();
-        ui.btnStore = Build.Image("btnStore", canvas, -750, -300).rectTransform();
+        ui.btnStore = Build.Button("btnStore", canvas, page, "OnClickStore", null, -750, -300).image.rectTransform();
         Build.PopUpsOnTop();
     }
 }
