@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -82,7 +83,36 @@ public class GamePageManager : BasePageManager
             return;
         }
         m_lockedScene = onOpen;
-        BasePopUp.Show<IapPopUp>("IapPopUp_Level").SetVideoUnlockCallback(scene, OpenLockedScene);
+        IapPopUp store = BasePopUp.Show<IapPopUp>("IapPopUp_Level");
+        store.SetVideoUnlockCallback(scene, OpenLockedScene);
+        store.onCloseEvent.AddListener(OnSceneLockClosed);
+    }
+
+    /// <summary>
+    /// A store in front of the gate has closed. A frame later, once its other close listeners have
+    /// run (the video opens the level, Store opens the full store), a level still locked waits on
+    /// the full store, or goes back to the map.
+    /// </summary>
+    private void OnSceneLockClosed()
+    {
+        StartCoroutine(CheckSceneLock());
+    }
+
+    private IEnumerator CheckSceneLock()
+    {
+        yield return null;
+        if (m_lockedScene == null)
+        {
+            yield break;
+        }
+        if (IapPopUp.Instance)
+        {
+            IapPopUp.Instance.onCloseEvent.AddListener(OnSceneLockClosed);
+        }
+        else
+        {
+            OnClickMap();
+        }
     }
 
     public void OnClickStore()

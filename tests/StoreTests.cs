@@ -96,6 +96,7 @@ public class StoreTests : GameTest
         Assert.False(Printed("audio: play HUGS1006/Level2/"));
         Run("tap btnVideo", "wait 6");
         Assert.Null(Find("IapPopUp(Clone)"));
+        Assert.Equal("level2", Scene);
         Assert.True(Printed("audio: play HUGS1006/Level2/"));
         Restart();
         PlayerPrefs.SetInt("ios.all_level", 1);
@@ -120,6 +121,21 @@ public class StoreTests : GameTest
         Assert.True(UnlockManager.instance.GetUnlockAllContent());
         Assert.Null(Find("IapPopUp(Clone)"));
         for (int i = 5; i <= 8; i++) Assert.Null(Find("paper" + i + "/lock"));
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void ClosingTheGatesStoresWithTheLevelLockedGoesBackToTheMap()
+    {
+        StartAtMap(2);
+        Run("wait 2", "tap lv2", "wait 8", "tap btnClose", "wait 8");
+        Assert.Equal("MapPage", Scene);
+        Run("tap lv2", "wait 8", "tap btnStore", "wait 1", "tap btnClose", "wait 8");
+        Assert.Equal("MapPage", Scene);
+        PluginManager.Instance.MarkPaid("ios.all_level");
+        Run("tap lv2", "wait 8", "tap btnStore", "wait 1", "tap btnAllLevel", "wait 1", "tap btnClose", "wait 8");
+        Assert.Equal("level2", Scene);
+        Assert.True(Printed("audio: play HUGS1006/Level2/"));
         AssertNoErrors();
     }
 }
