@@ -118,6 +118,9 @@ public class Level2PageUIController : MonoBehaviour
 
 	public void ShowFirstBar()
 	{
+		// A hide still running is stopped, and a bar it deactivated is shown again.
+		firstBar.DOKill ();
+		firstBar.gameObject.SetActive(true);
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
         firstBar.DOAnchorPosX (85, 0.4f).SetEase(Ease.InBack);
 	}

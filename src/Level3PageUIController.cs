@@ -74,6 +74,9 @@ public class Level3PageUIController : MonoBehaviour
     }
     public void ShowFirstBar()
     {
+        // A hide still running is stopped, and a bar it deactivated is shown again.
+        firstBar.DOKill();
+        firstBar.gameObject.SetActive(true);
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
         firstBar.DOAnchorPosX(85, .4f).SetEase(Ease.InBack);
     }

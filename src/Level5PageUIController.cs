@@ -96,6 +96,9 @@ public class Level5PageUIController : MonoBehaviour
 
     public void ShowFirstBar()
     {
+        // A hide still running is stopped, and a bar it deactivated is shown again.
+        firstBar.DOKill();
+        firstBar.gameObject.SetActive(true);
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
         firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
     }
@@ -132,6 +135,7 @@ public class Level5PageUIController : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing");
         secondBar.DOAnchorPosX(-150, 0.4f).SetEase(Ease.InBack).OnComplete(() =>
         {
+            firstBar.gameObject.SetActive(true);
             firstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.InBack);
         });
     }

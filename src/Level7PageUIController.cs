@@ -154,6 +154,7 @@ public class Level7PageUIController : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1, 0, true);
         secondBar.DOAnchorPosX(-150, 0.4f, false).SetEase(Ease.InBack).OnComplete(() =>
         {
+            firstBar.gameObject.SetActive(true);
             firstBar.DOAnchorPosX(85, 0.4f, false).SetEase(Ease.InBack);
         });
     }

@@ -60,4 +60,23 @@ public class Level2Tests : GameTest
         Assert.InRange(Level2PageManager.Instance.viewController.sprayCompleteRate, 0.4f, 0.6f);
         AssertNoErrors();
     }
+
+    [Fact]
+    public void TheToolBarShowsAgainAfterAHideThatEndedOrIsStillRunning()
+    {
+        StartAt("level2");
+        var ui = Level2PageManager.Instance.uiController;
+        ui.HideFirstBar();
+        Run("wait 1");
+        ui.ShowFirstBar();
+        Run("wait 1");
+        Assert.NotNull(Find("firstBar"));
+        ui.HideFirstBar();
+        Run("wait 0.2");
+        ui.ShowFirstBar();
+        Run("wait 1");
+        Assert.NotNull(Find("firstBar"));
+        Assert.Equal(85, ui.firstBar.anchoredPosition.x, 1);
+        AssertNoErrors();
+    }
 }

@@ -121,4 +121,15 @@ public class Level5Tests : GameTest
         Assert.Null(Skin("mascara"));
         AssertNoErrors();
     }
+
+    [Fact]
+    public void BackFromTheColoursBringsAHiddenToolBarBack()
+    {
+        ToSecondBar();
+        Page.uiController.HideFirstBar();
+        Run("wait 1", "tap btnBack", "wait 1");
+        Assert.NotNull(Find("firstBar"));
+        Assert.Equal(85, Page.uiController.firstBar.anchoredPosition.x, 1);
+        AssertNoErrors();
+    }
 }
