@@ -94,12 +94,13 @@ public class Level6PageUIController : MonoBehaviour
             return;
         }
 
-        // Stops the timing loop on every counted tap; on a failed tap GameFail restarts it.
+        // Stops the timing loop, or a running fail, on every counted tap; on a failed tap GameFail
+        // restarts the loop.
         StopCoroutine(currentCoroutine);
 
         if (!m_canPhone)
         {
-            StartCoroutine(GameFail());
+            currentCoroutine = StartCoroutine(GameFail());
             return;
         }
 

@@ -49,6 +49,21 @@ public class Level6Tests : GameTest
     }
 
     [Fact]
+    public void ASecondTapDuringAFailRestartsItAndLeavesOneTimingLoop()
+    {
+        StartAt("level6");
+        Run("wait 2", "tap btnVideo", "wait 6", "tap btnSkip", "wait 1", "tap btnSkip", "wait 1",
+            "tap btnPhone", "wait 1", "tap Next", "tap Close", "wait 1", "tap btnPhone", "wait 1", "tap btnPhone");
+        Run("wait 4.5");
+        Assert.Equal(6, Count("audio: play HUGS1006/UI/Error"));
+        Run("tap btnPhone", "wait 1");
+        Assert.True(Printed("audio: play HUGS1006/Level6/msg1"));
+        Assert.Equal("1", Get<Animator>("dinner").state);
+        Assert.Null(Find("nowatch"));
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void ThePhonePopUpRingsAndItsTapClosesItAndGoesOnWithTheStory()
     {
         StartAt("level6");
