@@ -165,7 +165,7 @@ public class Loading2 : MonoBehaviour {
     }
 
     /// <summary>
-    /// When idle with a scene named, a true isIap destroys this object at once.
+    /// Once the named scene is loaded, a true isIap destroys this object at once.
     /// </summary>
     void Update()
     {
@@ -175,7 +175,7 @@ public class Loading2 : MonoBehaviour {
         }
         else
         {
-            if (!string.IsNullOrEmpty(nextScene))
+            if (!string.IsNullOrEmpty(nextScene) && SceneManager.GetActiveScene().name == nextScene)
             {
                 if (PluginManager.Instance.isIap)
                 {

@@ -98,8 +98,8 @@ public class Loading3: MonoBehaviour
         {
             yield return 0;
         }
-        // Cleared so Update stops logging progress; from here Update may destroy the overlay when
-        // nextScene is set and isIap is true.
+        // Cleared so Update stops logging progress; now that nextScene is the active scene, Update
+        // may destroy the overlay when isIap is true.
         m_ao = null;
         if (OnLoadEnd != null)
         {
@@ -167,7 +167,7 @@ public class Loading3: MonoBehaviour
             //m_ao.progress为场景加载的进度
             print("Loading scene ..."+m_ao.progress);
         }
-		else if(!string.IsNullOrEmpty(nextScene) && PluginManager.Instance.isIap)
+		else if(!string.IsNullOrEmpty(nextScene) && PluginManager.Instance.isIap && SceneManager.GetActiveScene().name == nextScene)
         {
 			Destroy(gameObject);
         }

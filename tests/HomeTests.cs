@@ -32,6 +32,17 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void APurchaseUnderWayDoesNotStopTheLoadingPage()
+    {
+        Home();
+        PluginManager.Instance.isIap = true;
+        Run("tap btnPlay", "wait 3");
+        Assert.Equal("StoryPage", Scene);
+        Assert.Null(Loading.current);
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void TheStoryTypesItsLinesAndSkipGoesOnToTheMapWithoutAnAd()
     {
         StartAt("StoryPage");
