@@ -128,12 +128,12 @@ public class MyGlobalManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Calls sendEnterGame on the native current activity. This goes through the Android Java
-    /// bridge even when the platform is iPhone.
+    /// Calls sendEnterGame on the native current activity, through the Android Java bridge, which
+    /// only Android has.
     /// </summary>
     public void SendEnterGame()
     {
-        if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+        if (Application.platform == RuntimePlatform.Android)
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {

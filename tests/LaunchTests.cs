@@ -32,4 +32,17 @@ public class LaunchTests : GameTest
         Assert.Equal(fullVersion, UnlockManager.full_version);
         AssertNoErrors();
     }
+
+    [Theory]
+    [InlineData(RuntimePlatform.Android, true)]
+    [InlineData(RuntimePlatform.IPhonePlayer, false)]
+    public void TheGameIsEnteredThroughTheAndroidBridgeOnAndroidOnly(RuntimePlatform platform, bool bridged)
+    {
+        Application.platform = platform;
+        Launch();
+        Run("wait 12");
+        Assert.Equal("HomePage", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(bridged, Printed("android: com.unity3d.player.UnityPlayer.currentActivity.sendEnterGame()"));
+        AssertNoErrors();
+    }
 }
