@@ -93,6 +93,6 @@ public class ConfirmPopUpController : MonoBehaviour
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this) instance = null;
     }
 }

@@ -89,6 +89,7 @@ public class GameTipPopUpController : MonoBehaviour
     }
 
     void OnDestroy() {
-        instance = null;
+        // A newer pop-up made while this one closed stays the instance.
+        if (instance == this) instance = null;
     }
 }

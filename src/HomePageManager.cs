@@ -97,6 +97,8 @@ public class HomePageManager : GamePageManager
     public void OnClickPlay()
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common2");
+        // One tap is enough: the button takes no more while the next scene is on its way.
+        btnPlay.GetComponent<Button>().enabled = false;
 
         btnPlay.GetComponentInChildren<Particle2DUGUI>().Play();
         StartCoroutine(GotoNext());

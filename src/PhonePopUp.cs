@@ -64,7 +64,10 @@ public class PhonePopUp : BasePopUp
         {
             ZoomOut();
         }
-        btnNext.gameObject.SetActive(true);
+        else
+        {
+            btnNext.gameObject.SetActive(true);
+        }
 
         // Incremented last, so ZoomIn after a close continues with the next message.
         m_msgIndex++;
