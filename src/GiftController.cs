@@ -573,8 +573,8 @@ public class GiftController : BasePopUp
         Transform t = Instantiate(Resources.Load<Transform>("HUGS1006/" + name));
         GameObject go = GameObject.FindGameObjectWithTag("Canvas");
         t.SetParent(go.transform.Find("Middle_Anchor"));
-        t.transform.localScale = Vector3.one;
-        t.transform.localPosition = Vector3.zero;
+        t.localScale = Vector3.one;
+        t.localPosition = Vector3.zero;
         BasePopUp basePopUp = t.GetComponent<BasePopUp>();
         if (basePopUp)
         {

@@ -82,7 +82,7 @@ public class GlobalLoading : MonoBehaviour
     void OnAdRemoved(AdType type)
     {
         // Only the interstitial close ends loading; other ad types leave the handler subscribed.
-        if ((int)type == ((int)AdType.Interstitial))
+        if (type == AdType.Interstitial)
         {
             PluginManager.Instance.OnAdsWillRemoveHandler -= OnAdRemoved;
             if (gameObject)

@@ -81,7 +81,7 @@ public class HomePageManager : GamePageManager
             man.AnimationName = "home";
         });
         yield return new WaitForSeconds(2.0f);
-        logoAnimator.transform.gameObject.SetActive(true);
+        logoAnimator.gameObject.SetActive(true);
         AudioManager.Instance.PlayMusic("Home/home", fadeIn: true);
 
         // OutBack overshoots past full size and settles at scale 1 before the button is enabled.
@@ -111,7 +111,7 @@ public class HomePageManager : GamePageManager
     {
         yield return new WaitForSeconds(1.0f);
         UnlockManager.loadingScenes = "StoryPage";
-        UnityEngine.SceneManagement.SceneManager.LoadScene("LoadingPage");
+        SceneManager.LoadScene("LoadingPage");
     }
 
     public void OnClickReset()

@@ -75,7 +75,7 @@ public class LaunchPageManager : MonoBehaviour
 
         yield return new WaitForSeconds(0.12f);
         // The stored value is 0 or 1, used as mute or full volume, and it defaults to on.
-        AudioListener.volume = (float)PlayerPrefs.GetInt("audio", 1);
+        AudioListener.volume = PlayerPrefs.GetInt("audio", 1);
         AudioManager.Instance.bgMusicVolume = bgVolume;
         AudioManager.Instance.searchPath = "HUGS1006/";
         if (UnlockManager.instance.GetUnlockAllContent())

@@ -19,7 +19,7 @@ public class Level1PageViewController : BaseView
 
 	public void Init()
 	{
-		bg.sprite = BasePageManager.loadedSprite[$"HUGS1006/Lv1/bg.jpg"];
+		bg.sprite = BasePageManager.loadedSprite["HUGS1006/Lv1/bg.jpg"];
 	}
 
 	public void ShowLisa()

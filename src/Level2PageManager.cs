@@ -20,7 +20,7 @@ public class Level2PageManager : GamePageManager
 
     protected override void Init()
     {
-        storyController.bg.sprite = BasePageManager.loadedSprite[$"HUGS1006/Lv2/bg.png"];
+        storyController.bg.sprite = BasePageManager.loadedSprite["HUGS1006/Lv2/bg.png"];
 
         storyController.Init();
         uiController.Init();

@@ -179,7 +179,7 @@ public class Level2PageViewController : BaseView
 
         // The STEP_1 check means particles, the tick mark and unlocking Tool2 happen once, even if
         // the return fires again.
-        if (Level2PageManager.Instance.STEP_1 == false)
+        if (!Level2PageManager.Instance.STEP_1)
         {
             Level2PageManager.Instance.quanpingParticle.Play();
             Level2PageManager.Instance.STEP_1 = true;
@@ -237,7 +237,7 @@ public class Level2PageViewController : BaseView
         drager.OnTweenOverAction -= OnToolSprayBack;
         drager.enabled = false;
 
-        if (Level2PageManager.Instance.STEP_2 == false)
+        if (!Level2PageManager.Instance.STEP_2)
         {
             Level2PageManager.Instance.quanpingParticle.Play();
             Level2PageManager.Instance.STEP_2 = true;
@@ -337,7 +337,7 @@ public class Level2PageViewController : BaseView
         drager.enabled = false;
 
 
-        if (Level2PageManager.Instance.STEP_3 == false)
+        if (!Level2PageManager.Instance.STEP_3)
         {
             Level2PageManager.Instance.quanpingParticle.Play();
             Level2PageManager.Instance.STEP_3 = true;
@@ -423,7 +423,7 @@ public class Level2PageViewController : BaseView
         drager.OnTweenOverAction -= OnVinegarCleanBack;
         drager.enabled = false;
 
-        if (Level2PageManager.Instance.STEP_4 == false)
+        if (!Level2PageManager.Instance.STEP_4)
         {
             Level2PageManager.Instance.quanpingParticle.Play();
             Level2PageManager.Instance.STEP_4 = true;
@@ -535,7 +535,7 @@ public class Level2PageViewController : BaseView
         drager.OnTweenOverAction -= OnPowderCleanBack;
         drager.enabled = false;
 
-        if (Level2PageManager.Instance.STEP_5 == false)
+        if (!Level2PageManager.Instance.STEP_5)
         {
             Level2PageManager.Instance.quanpingParticle.Play();
             Level2PageManager.Instance.STEP_5 = true;

@@ -66,7 +66,7 @@ public class Level3PageManager : GamePageManager
             // Only raises the level, so replaying this scene never lowers a higher unlock.
             if (UnlockManager.instance.GetUnlockMapLevel() < 4)
             {
-                BasePageManager.sharedData["UnlockedMap"] = (int)4;
+                BasePageManager.sharedData["UnlockedMap"] = 4;
 
                 UnlockManager.instance.SetMapLevel(4);
                 UnlockManager.currentLv = 4;

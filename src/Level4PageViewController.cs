@@ -140,10 +140,10 @@ public class Level4PageViewController : BaseView
     {
         // Paths are appended straight to the streaming assets root, so that root must end with a
         // separator.
-        string localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/1/milk_1.png");
+        string localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/1/milk_1.png";
         StartCoroutine(LoadSprite(localPath, milk.GetChild(0).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/1/milk_2.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/1/milk_2.png";
         StartCoroutine(LoadSprite(localPath, milk.GetChild(1).GetComponent<SpriteRenderer>()));
     }
 
@@ -319,19 +319,19 @@ public class Level4PageViewController : BaseView
     /// </summary>
     public void LoadCoffeeMaker()
     {
-        string localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/3/coffeedrop_1.png");
+        string localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/3/coffeedrop_1.png";
         StartCoroutine(LoadSprite(localPath, coffeeDrop.GetChild(0).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/3/coffeedrop_2.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/3/coffeedrop_2.png";
         StartCoroutine(LoadSprite(localPath, coffeeDrop.GetChild(1).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/3/coffeedrop.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/3/coffeedrop.png";
         StartCoroutine(LoadSprite(localPath, coffeeDrop.GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/3/coffeepaper.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/3/coffeepaper.png";
         StartCoroutine(LoadSprite(localPath, coffeeMaker.GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/3/coffeemaker.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/3/coffeemaker.png";
         StartCoroutine(LoadSprite(localPath, coffeeMaker.transform.GetChild(0).GetComponent<SpriteRenderer>()));
     }
 
@@ -445,39 +445,39 @@ public class Level4PageViewController : BaseView
     /// </summary>
     public void LoadKettle()
     {
-        string localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/coffee_1.png");
+        string localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/coffee_1.png";
         StartCoroutine(LoadSprite(localPath, kettle.GetChild(0).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/coffee_2.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/coffee_2.png";
         StartCoroutine(LoadSprite(localPath, kettle.GetChild(1).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/coffee_3.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/coffee_3.png";
         StartCoroutine(LoadSprite(localPath, kettle.GetChild(2).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/kettle.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/kettle.png";
         StartCoroutine(LoadSprite(localPath, kettle.GetChild(3).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/water_1.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/water_1.png";
         StartCoroutine(LoadSprite(localPath, kettle.GetChild(3).GetChild(0).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/water_2.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/water_2.png";
         StartCoroutine(LoadSprite(localPath, kettle.GetChild(3).GetChild(1).GetComponent<SpriteRenderer>()));
 
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/coffee.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/coffee.png";
         StartCoroutine(LoadSprite(localPath, coffeeCup.transform.GetChild(0).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/coffeemaker1.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/coffeemaker1.png";
         StartCoroutine(LoadSprite(localPath, coffeeCup.transform.GetChild(1).GetComponent<SpriteRenderer>()));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/4/coffeemaker2.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/4/coffeemaker2.png";
         StartCoroutine(LoadSprite(localPath, coffeeCup.transform.GetChild(2).GetComponent<SpriteRenderer>()));
 
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/5/cup.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/5/cup.png";
         StartCoroutine(LoadSprite(localPath, coffeeComplete));
 
-        localPath = ResManager.streamingAssetPath + ("HUGS1006/Lv4/5/5.png");
+        localPath = ResManager.streamingAssetPath + "HUGS1006/Lv4/5/5.png";
         StartCoroutine(LoadSprite(localPath, coffeeComplete.transform.GetChild(0).GetComponent<SpriteRenderer>()));
     }
 

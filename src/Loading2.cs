@@ -93,7 +93,7 @@ public class Loading2 : MonoBehaviour {
 
         // m_ao stays non-null while loading so Update logs progress and does not destroy the
         // object.
-        this.m_ao = SceneManager.LoadSceneAsync(nextScene);
+        m_ao = SceneManager.LoadSceneAsync(nextScene);
 
         while (!m_ao.isDone)
         {
@@ -132,9 +132,9 @@ public class Loading2 : MonoBehaviour {
             // Tweens the volume from the saved audio setting (default 1) to the same value, so the
             // volume ends at the saved setting.
             DOTween.To(() => PlayerPrefs.GetInt("audio", 1), x => AudioListener.volume = x, PlayerPrefs.GetInt("audio", 1), tweenTime);
-            if (this.gameObject)
+            if (gameObject)
             {
-                Destroy(this.gameObject);
+                Destroy(gameObject);
             }
 
             if (OnRemoved != null)
@@ -157,7 +157,7 @@ public class Loading2 : MonoBehaviour {
         text4.DOFade(0, tweenTime);
         yield return group.DOFade(0, tweenTime).SetDelay(0.2f).WaitForCompletion();
         DOTween.To(() => PlayerPrefs.GetInt("audio", 1), x => AudioListener.volume = x, PlayerPrefs.GetInt("audio", 1), tweenTime);
-        Destroy(this.gameObject);
+        Destroy(gameObject);
         if (OnRemoved != null)
         {
             OnRemoved();

@@ -127,7 +127,7 @@ public class Loading3: MonoBehaviour
     void OnAdsRemoveHandler(AdType type)
     {
 		
-        if ((int)type == (int)AdType.Interstitial)
+        if (type == AdType.Interstitial)
         {
             PluginManager.Instance.OnAdsWillRemoveHandler -= OnAdsRemoveHandler;
             // The getter is the saved value, so this sets the volume to 0 or 1 straight away

@@ -158,7 +158,7 @@ public class MapUIController : MonoBehaviour
     {
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");
         // The toggle on state means muted: the pref is stored as 0 and the volume set to 0.
-        btnSound.GetComponent<Toggle>().isOn = flag;
+        btnSound.isOn = flag;
         PlayerPrefs.SetInt("audio", flag ? 0 : 1);
         AudioListener.volume = flag ? 0 : 1;
         PlayerPrefs.Save();

@@ -223,13 +223,13 @@ public class MilkFoamController : BasePopUp
     /// Hides the base Show so that the returned value is typed as this controller; the prefab is
     /// loaded from "HUGS1006/" plus the name.
     /// </summary>
-    public static new MilkFoamController Show(string name, Transform scaleCenter = null)
+    public static MilkFoamController Show(string name, Transform scaleCenter = null)
     {
         Transform ct = Instantiate(Resources.Load<Transform>("HUGS1006/" + name));
         GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
         ct.SetParent(canvas.transform.Find("Middle_Anchor"));
-        ct.transform.localScale = Vector3.one;
-        ct.transform.localPosition = Vector3.zero;
+        ct.localScale = Vector3.one;
+        ct.localPosition = Vector3.zero;
 
         BasePopUp bp = ct.GetComponent<BasePopUp>();
         if (bp)

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -35,7 +34,6 @@ public class MyGlobalManager : MonoBehaviour
 
     private float _canClickTime;
 
-    private static Action jp;
     void Awake()
     {
         // Duplicates that come with a scene load destroy themselves, so only the first manager
@@ -90,7 +88,7 @@ public class MyGlobalManager : MonoBehaviour
 
     void OnAdsShowHandler(AdType type)
     {
-        if ((int)type == (int)AdType.Interstitial || (int)type == (int)AdType.CrossPromotion)
+        if (type == AdType.Interstitial || type == AdType.CrossPromotion)
         {
             _ads++;
             // Taps are ignored for a grace period after an ad opens. At 0.01 per frame, 3 lasts
@@ -102,7 +100,7 @@ public class MyGlobalManager : MonoBehaviour
 
     void OnAdsRemoveHandler(AdType type)
     {
-        if ((int)type == (int)AdType.Interstitial || (int)type == (int)AdType.CrossPromotion)
+        if (type == AdType.Interstitial || type == AdType.CrossPromotion)
         {
             _ads--;
             print("Ads>>" + _ads);

@@ -76,10 +76,7 @@ public class PhonePopUp : BasePopUp
     public void ZoomIn()
     {
         AudioManager.Instance.PlaySoundEffect("UI/pop_up_open");
-        transform.DOScale(Vector3.one, 0.8f).SetEase(Ease.OutQuart).OnComplete(() =>
-        {
-
-        });
+        transform.DOScale(Vector3.one, 0.8f).SetEase(Ease.OutQuart);
         btnNext.gameObject.SetActive(false);
         StartCoroutine(ShowMessage());
     }

@@ -225,8 +225,8 @@ public class PhotoController : BasePopUp
         Transform tf = Instantiate<Transform>(Resources.Load<Transform>("HUGS1006/" + name));
         GameObject parent = GameObject.FindGameObjectWithTag("Canvas");
         tf.SetParent(parent.transform);
-        tf.transform.localScale = Vector3.one;
-        tf.transform.localPosition = Vector3.zero;
+        tf.localScale = Vector3.one;
+        tf.localPosition = Vector3.zero;
         BasePopUp pop = tf.GetComponent<BasePopUp>();
         if (pop)
         {

@@ -160,8 +160,8 @@ public class ShirtController : BasePopUp
         // The pop-up expects a canvas tagged "Canvas" with a child named "Middle_Anchor"; scale
         // and position are reset after parenting.
         popNew.SetParent(target.transform.Find("Middle_Anchor"));
-        popNew.transform.localScale = Vector3.one;
-        popNew.transform.localPosition = Vector3.zero;
+        popNew.localScale = Vector3.one;
+        popNew.localPosition = Vector3.zero;
 
         BasePopUp Pop = popNew.GetComponent<BasePopUp>();
         if (Pop)

@@ -191,13 +191,13 @@ public class SteamWandController : BasePopUp
         Close();
     }
 
-    public static new SteamWandController Show(string name, Transform scaleCenter = null)
+    public static SteamWandController Show(string name, Transform scaleCenter = null)
     {
         Transform ct = Instantiate(Resources.Load<Transform>("HUGS1006/" + name));
         GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
         ct.SetParent(canvas.transform.Find("Middle_Anchor"));
-        ct.transform.localScale = Vector3.one;
-        ct.transform.localPosition = Vector3.zero;
+        ct.localScale = Vector3.one;
+        ct.localPosition = Vector3.zero;
 
         BasePopUp bp = ct.GetComponent<BasePopUp>();
         if (bp)

@@ -119,8 +119,8 @@ public class SuntanOilController : BasePopUp
         GameObject parent = GameObject.FindGameObjectWithTag("Canvas");
         // Unlike PhotoController, this popup is parented under the canvas's Middle_Anchor child.
         tf.SetParent(parent.transform.Find("Middle_Anchor"));
-        tf.transform.localScale = Vector3.one;
-        tf.transform.localPosition = Vector3.zero;
+        tf.localScale = Vector3.one;
+        tf.localPosition = Vector3.zero;
         BasePopUp pop = tf.GetComponent<BasePopUp>();
         if (pop)
         {
