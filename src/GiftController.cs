@@ -50,7 +50,7 @@ public class GiftController : BasePopUp
     /// Counts ribbon cuts starting at 1; after two cuts it reaches 3, which is the signal that
     /// scissors are finished.
     /// </summary>
-    private int m_robbonIndex = 1;
+    private int m_ribbonIndex = 1;
     /// <summary>
     /// Counts slits starting at 1; the value 3 after two cuts ends the knife step.
     /// </summary>
@@ -104,7 +104,7 @@ public class GiftController : BasePopUp
             {
                 // The first cut swaps ribbon1 for ribbon2; any later cut swaps ribbon2 for
                 // ribbon3.
-                if (m_robbonIndex == 1)
+                if (m_ribbonIndex == 1)
                 {
                     ribbon1.gameObject.SetActive(false);
                     ribbon2.gameObject.SetActive(true);
@@ -115,7 +115,7 @@ public class GiftController : BasePopUp
                     ribbon3.gameObject.SetActive(true);
                 }
 
-                m_robbonIndex++;
+                m_ribbonIndex++;
 
                 tool.drager.dragTarget.GetComponent<Image>().enabled = true;
                 tool.drager.dragTarget.GetChild(0).GetComponent<Image>().enabled = false;
@@ -126,7 +126,7 @@ public class GiftController : BasePopUp
                 // On the last cut, BlockLayer stays up until the tool has returned;
                 // ToolScissorsBack removes it. Removing before adding keeps the handler from being
                 // attached twice.
-                if (m_robbonIndex == 3)
+                if (m_ribbonIndex == 3)
                 {
                     tool.drager.OnTweenOverAction -= ToolScissorsBack;
                     tool.drager.OnTweenOverAction += ToolScissorsBack;

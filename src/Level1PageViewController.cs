@@ -184,12 +184,12 @@ public class Level1PageViewController : BaseView
         AudioManager.Instance.PlayMusic("Tool/swab",1,false,false,true);
         // Each hover shrinks the stain by 0.015 in scale; the stain is destroyed once its scale
         // reaches 0.0136 or less.
-        float baseScale = tool.currentCollider.transform.localScale.x-0.015f;
-        tool.currentCollider.transform.localScale = new Vector3(baseScale, baseScale, baseScale);
+        float newScale = tool.currentCollider.transform.localScale.x-0.015f;
+        tool.currentCollider.transform.localScale = new Vector3(newScale, newScale, newScale);
         // The rate grows by 0.005 for each hover call and is never reset or capped here, so the
         // bar stops at full through Scrollbar clamping.
         cleanCompleteRate += 0.005f;
-        if (baseScale <= 0.0136f)
+        if (newScale <= 0.0136f)
         {
             Level1PageManager.Instance.togetherParticle.transform.position = tool.currentCollider.transform.position;
             Level1PageManager.Instance.togetherParticle.Play();

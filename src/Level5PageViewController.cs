@@ -126,13 +126,13 @@ public class Level5PageViewController : BaseView
 		tool.SetDragEnable(false);
 
 		Sequence seq = DOTween.Sequence();
-		Transform curc = tool.currentCollider.transform;
+		Transform zone = tool.currentCollider.transform;
 		// The tool is moved through the zone collider's first four children in order; the collider
 		// must have at least four.
-		seq.Append(tool.drager.dragTarget.DOMove(curc.GetChild(0).position, 0.4f));
-		seq.Append(tool.drager.dragTarget.DOMove(curc.GetChild(1).position, 0.4f));
-		seq.Append(tool.drager.dragTarget.DOMove(curc.GetChild(2).position, 0.4f));
-		seq.Append(tool.drager.dragTarget.DOMove(curc.GetChild(3).position, 0.4f));
+		seq.Append(tool.drager.dragTarget.DOMove(zone.GetChild(0).position, 0.4f));
+		seq.Append(tool.drager.dragTarget.DOMove(zone.GetChild(1).position, 0.4f));
+		seq.Append(tool.drager.dragTarget.DOMove(zone.GetChild(2).position, 0.4f));
+		seq.Append(tool.drager.dragTarget.DOMove(zone.GetChild(3).position, 0.4f));
 		seq.Play();
 		// Input stays blocked until OnZoneToolBack removes the layer after the tool returns.
 		BlockLayer.Show("HUGS1006/BlockLayer2");

@@ -135,9 +135,9 @@ public class Level6PageUIController : MonoBehaviour
         dinner.Play("1");
     }
 
-    public void ChangeModel(bool mode)
+    public void ChangeModel(bool showDinner)
     {
-        if(mode)
+        if(showDinner)
         {
             Level6PageManager.Instance.storyController.man.transform.localScale = Vector3.one * 0.1f;
             Level6PageManager.Instance.storyController.girl.transform.localScale = Vector3.one * 0.1f;

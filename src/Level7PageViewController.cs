@@ -55,12 +55,11 @@ public class Level7PageViewController : BaseView
             tool.drager.OnTweenOverAction -= OnToolSunScreanBack;
             tool.drager.OnTweenOverAction += OnToolSunScreanBack;
 
-            for (int alpha = 0; alpha < 100; alpha++)
+            for (int step = 0; step < 100; step++)
             {
-                float a = tool.painterCanvas.canvasAlpha;
-                if (a > (1 - alpha * 0.01f))
+                if (tool.painterCanvas.canvasAlpha > (1 - step * 0.01f))
                 {
-                    tool.painterCanvas.canvasAlpha = 1 - alpha * 0.01f;
+                    tool.painterCanvas.canvasAlpha = 1 - step * 0.01f;
                     yield return new WaitForEndOfFrame();
                 }
             }
@@ -127,11 +126,11 @@ public class Level7PageViewController : BaseView
                     DestroyImmediate(makeupButton[i - 1].image.sprite, false);
                 }
 
-                Texture2D t2 = www.textureNonReadable;
-                makeupButton[i - 1].image.sprite = Sprite.Create(t2, new Rect(0, 0, t2.width, t2.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
+                Texture2D tex = www.textureNonReadable;
+                makeupButton[i - 1].image.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
                 // The button takes the image's pixel size, e.g. a 200x300 png gives a 200x300
                 // button.
-                makeupButton[i - 1].GetComponent<RectTransform>().sizeDelta = new Vector2(t2.width, t2.height);
+                makeupButton[i - 1].GetComponent<RectTransform>().sizeDelta = new Vector2(tex.width, tex.height);
             }
             if (callBack != null)
             {

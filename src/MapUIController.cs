@@ -154,13 +154,13 @@ public class MapUIController : MonoBehaviour
         }
     }
 
-    void OnAudioChange(bool flag)
+    void OnAudioChange(bool muted)
     {
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");
         // The toggle on state means muted: the pref is stored as 0 and the volume set to 0.
-        btnSound.isOn = flag;
-        PlayerPrefs.SetInt("audio", flag ? 0 : 1);
-        AudioListener.volume = flag ? 0 : 1;
+        btnSound.isOn = muted;
+        PlayerPrefs.SetInt("audio", muted ? 0 : 1);
+        AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save();
     }
 

@@ -171,8 +171,8 @@ public class PhotoController : BasePopUp
                 DestroyImmediate(sr.sprite.texture, false);
                 DestroyImmediate(sr.sprite, false);
             }
-            Texture2D t2 = www.textureNonReadable;
-            sr.sprite = Sprite.Create(t2, new Rect(0, 0, t2.width, t2.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
+            Texture2D tex = www.textureNonReadable;
+            sr.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one * 0.5f, 100, 0, SpriteMeshType.FullRect);
             sr.enabled = true;
         }
         if (callBack != null)

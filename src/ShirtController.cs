@@ -39,16 +39,16 @@ public class ShirtController : BasePopUp
     {
         // The hand tip lives under the child named "Tool" + m_Index, so it follows the current
         // index.
-        Transform tool = container.Find("Tool" + m_Index).Find("HandUITip");
-        tool.gameObject.SetActive(true);
-        tool.parent.gameObject.SetActive(true);
+        Transform handTip = container.Find("Tool" + m_Index).Find("HandUITip");
+        handTip.gameObject.SetActive(true);
+        handTip.parent.gameObject.SetActive(true);
     }
 
     public void HideHandTip()
     {
-        Transform tool = container.Find("Tool" + m_Index).Find("HandUITip");
-        tool.DOKill();
-        tool.gameObject.SetActive(false);
+        Transform handTip = container.Find("Tool" + m_Index).Find("HandUITip");
+        handTip.DOKill();
+        handTip.gameObject.SetActive(false);
     }
 
     public void OnHoverShirt(CollisionTriggerTool tool)
@@ -163,9 +163,9 @@ public class ShirtController : BasePopUp
         popNew.localScale = Vector3.one;
         popNew.localPosition = Vector3.zero;
 
-        BasePopUp Pop = popNew.GetComponent<BasePopUp>();
-        if (Pop)
-            Pop.scaleCenter = scaleCenter;
+        BasePopUp pop = popNew.GetComponent<BasePopUp>();
+        if (pop)
+            pop.scaleCenter = scaleCenter;
 
         return popNew.GetComponent<ShirtController>();
     }

@@ -58,12 +58,11 @@ public class SuntanOilController : BasePopUp
             tool.drager.OnTweenOverAction -= OnToolSunScreanBack;
             tool.drager.OnTweenOverAction += OnToolSunScreanBack;
 
-            for (int alpha = 0; alpha < 100; alpha++)
+            for (int step = 0; step < 100; step++)
             {
-                float a = tool.painterCanvas.canvasAlpha;
-                if (a > (1 - alpha * 0.01f))
+                if (tool.painterCanvas.canvasAlpha > (1 - step * 0.01f))
                 {
-                    tool.painterCanvas.canvasAlpha = 1 - alpha * 0.01f;
+                    tool.painterCanvas.canvasAlpha = 1 - step * 0.01f;
                     yield return new WaitForEndOfFrame();
                 }
             }
