@@ -145,7 +145,8 @@ public class Level1PageUIController : MonoBehaviour
         btnNext.gameObject.SetActive(false);
         HideAllBar();
 
-        // The UI controller is disabled here, so the coroutine is started on the story controller.
+        // Runs on the story controller so the coroutine belongs to it, and its StopAllCoroutines
+        // can cancel it.
         Level1PageManager.Instance.storyController.StartCoroutine(Level1PageManager.Instance.storyController.ShowAnim());
     }
 

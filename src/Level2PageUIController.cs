@@ -168,8 +168,7 @@ public class Level2PageUIController : MonoBehaviour
 		AudioManager.Instance.PlaySoundEffect("UI/MagicWand");
 		Level2PageManager.Instance.levelfinishParticle.Play();
 		yield return new WaitForSeconds(2f);
-		// The comment says the value is hard-coded so each level can be tuned on its own after
-		// partitioning.
+		// Hard-coded so each level can be tuned on its own after partitioning.
 		int nextLv = 3; //便于分区后独立调整关卡。
 		UnlockManager.currentLv = nextLv;
 		UnlockManager.instance.SaveCurrentlv();
